@@ -44,6 +44,14 @@ public class LevelBuilderScript : MonoBehaviour
         {
             GameObject.Destroy(Data.RoadTiles[i].RoadPrefab.gameObject);
         }
+
+        // Turn all RoadData VectorLengths back to the heading a level starts with
+        RoadTile lastTile = Data.RoadTiles[Data.HighestTileId];
+        Quaternion heading = Quaternion.Inverse(lastTile.RoadPrefab.rotation * Data.GetTurnRotation(lastTile.DirectionSlope));
+        foreach (RoadData roadData in Data.RoadDatas.Values)
+        {
+            roadData.VectorLength = heading * roadData.VectorLength;
+        }
         
         Data.RoadTiles.Clear();
         Data.LowestTileId = 1;
@@ -102,9 +110,9 @@ public class LevelBuilderScript : MonoBehaviour
 		                OriginalRandomLevel.Add(roadTile.Value.DirectionSlope);
 		                yield return null;
 		            }
+		            LevelBuilt = true;
 				}
 
-                LevelBuilt = true;
                 yield break;
             }
         }
@@ -265,9 +273,9 @@ public class LevelBuilderScript : MonoBehaviour
     /// <summary>
     /// Removes the last RoadTile from the dictionary and turns all RoadData VectorLengths back one turn
     /// </summary>
-    private static void DeleteLastRoadTile(DirectionSlopeTuple directionSlope)
+    public static void DeleteLastRoadTile(DirectionSlopeTuple directionSlope)
     {
-        Data.RoadTiles.Remove(Data.RoadTiles.Count);    // Remove last element in dictionary
+        Data.RoadTiles.Remove(Data.HighestTileId);    // Remove last element in dictionary
 
         // Turn back one turn, set all RoadData VectorLengths accordingly
         Quaternion lastTurn = Quaternion.Inverse(Data.GetTurnRotation(directionSlope));
