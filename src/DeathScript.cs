@@ -84,6 +84,7 @@ public class DeathScript : MonoBehaviour
         {
             highScore.gameObject.SetActive(true);                       // Same story as above
             highScoreAnim.SetTrigger("Death");
+            PlayerPrefs.SetFloat("HighScore", Data.Score);
         }
     }
 

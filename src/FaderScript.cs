@@ -96,7 +96,7 @@ public class FaderScript : MonoBehaviour
         LoadingScript.ShowLoadingUI(false);
 
         // Go to the start screen here
-        ScreenScript.SwitchScreen(ScreenScript.StartScreen, ScreenScript.ScreenState.Null);
+        ScreenScript.SwitchScreen(ScreenScript.ScreenState.StartScreen, ScreenScript.ScreenState.Null);
 
         Loading = false;
 
