@@ -211,6 +211,8 @@ public class VehicleScript : MonoBehaviour
                 {
                     rotationX = 90;
                 } 
+                vehicle.Rotate(0, rotationX, 0);
+                rotationX = 0;
             }
 
             vehicle.Translate(Vector3.forward * Time.deltaTime * Data.VehicleSpeed);
