@@ -23,7 +23,9 @@ public static class Scene
         speedSelect.AddComponent<Animator>();
         Make("Choose", speedSelect, "Choose your speed: 1 slow, 2 medium, 3 fast (S: settings)");
 
-        SoundFXScript soundFX = Make("FX").AddComponent<SoundFXScript>();
+        GameObject fx = Make("FX");
+        fx.AddComponent<AudioSource>();
+        SoundFXScript soundFX = fx.AddComponent<SoundFXScript>();
         soundFX.Explosion = Clip("Explosion", 2);
         soundFX.Ouch = Clip("Ouch", 1);
         soundFX.Scream = Clip("Scream", 1);
