@@ -56,8 +56,6 @@ namespace UnityEngine
             return new Quaternion(N.Quaternion.CreateFromYawPitchRoll(y * Rad, x * Rad, z * Rad));
         }
 
-        public static Quaternion Euler(Vector3 angles) { return Euler(angles.x, angles.y, angles.z); }
-
         public static Quaternion Inverse(Quaternion a) { return new Quaternion(N.Quaternion.Inverse(a.q)); }
 
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
