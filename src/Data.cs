@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -154,13 +155,16 @@ public class Data : MonoBehaviour
 				inst.AddComponent<MeshCollider>();
 
 				DestroyImmediate(inst.GetComponent<Animator>());
-                Destroy(inst);
+
+                // Keep the instance, hidden, as the prefab
+                inst.SetActive(false);
+                prefab = inst;
             }
 
 			// Read vector length from text file.
-			float X = (float) double.Parse(reader.ReadLine());
-			float Y = (float) double.Parse(reader.ReadLine());
-			float Z = (float) double.Parse(reader.ReadLine());
+			float X = (float) double.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+			float Y = (float) double.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+			float Z = (float) double.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 
             /*
              * We use double.Parse instead of float.Parse because of this reported Unity bug:

@@ -29,6 +29,7 @@ public class RoadTile
         }
 
         GameObject road = Object.Instantiate(Data.RoadDatas[directionSlope].Prefab, position, heading) as GameObject;
+        road.SetActive(true);    // A prefab made from a model is kept hidden
         road.name = directionSlope + "_" + Data.HighestTileId;    // VehicleScript reads the id after the '_'
         RoadPrefab = road.transform;
         Data.RoadTiles.Add(Data.HighestTileId, this);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -17,6 +18,40 @@ public class RoadTests
         Assert.All(Data.RoadDatas.Values, roadData => Assert.NotNull(roadData.Prefab.GetComponent<MeshCollider>()));
         Game.Near(new Vector3(0, -4, 10), Data.RoadDatas[Data.Straight_SteepDown].VectorLength);
         Game.Near(new Vector3(4, 0, 4), Data.RoadDatas[Data.SharpLeft_Flat].VectorLength);
+
+        // The same lengths where the decimal separator is a comma
+        Vector3 smallLeft = Data.RoadDatas[Data.SmallLeft_Flat].VectorLength;
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Game.Load();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        Game.Near(smallLeft, Data.RoadDatas[Data.SmallLeft_Flat].VectorLength);
+    }
+
+    [Fact]
+    public void MakesThePrefabFromTheModelWhereThereIsNoPrefab()
+    {
+        string prefab = Path.Combine(AppContext.BaseDirectory, "Resources/Prefabs/StraightFlat.obj");
+        string model = Path.Combine(AppContext.BaseDirectory, "Resources/Models/StraightFlat.obj");
+        Directory.CreateDirectory(Path.GetDirectoryName(model));
+        File.Move(prefab, model);
+        try
+        {
+            Game.Load();
+        }
+        finally
+        {
+            File.Move(model, prefab);
+        }
+        LevelBuilderScript.NewTile(Data.Straight_Flat);
+        Assert.NotNull(Data.RoadTiles[1].RoadPrefab.collider);
+        Assert.True(Data.RoadTiles[1].RoadPrefab.gameObject.activeInHierarchy);
     }
 
     [Fact]

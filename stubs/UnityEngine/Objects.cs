@@ -26,6 +26,7 @@ namespace UnityEngine
             }
             copy.transform.position = position;
             copy.transform.rotation = rotation;
+            copy.SetActive(from.activeSelf);
             return copy;
         }
 
