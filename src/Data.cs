@@ -17,7 +17,7 @@ public class Data : MonoBehaviour
 
 	public static DirectionSlopeTuple Straight_Flat = new DirectionSlopeTuple(Directions.Straight, Slopes.Flat);
 	public static DirectionSlopeTuple Straight_Up = new DirectionSlopeTuple(Directions.Straight, Slopes.Up);
-	public static DirectionSlopeTuple StraightSteep_Up = new DirectionSlopeTuple(Directions.Straight, Slopes.SteepUp);
+	public static DirectionSlopeTuple Straight_SteepUp = new DirectionSlopeTuple(Directions.Straight, Slopes.SteepUp);
 	public static DirectionSlopeTuple Straight_Down = new DirectionSlopeTuple(Directions.Straight, Slopes.Down);
 	public static DirectionSlopeTuple Straight_SteepDown = new DirectionSlopeTuple(Directions.Straight, Slopes.SteepDown);
 
@@ -61,7 +61,7 @@ public class Data : MonoBehaviour
 	public static float SmallRightDegrees = 48;
     public static float SmallRight_UpDegrees = 47.7f;
 	public static float SmallRight_SteepDegrees = 54.7f;
-	public static float WideRight_Degrees = 90;
+	public static float WideRightDegrees = 90;
     public static float SmallLeftDegrees = -47.7f;
     public static float SmallLeft_SteepDegrees = -54.7f;
 	public static float WideLeftDegrees = -90;
@@ -79,7 +79,7 @@ public class Data : MonoBehaviour
         RoadDatas = new Dictionary<DirectionSlopeTuple, RoadData>();
         AddRoadData(Straight_Flat);
         AddRoadData(Straight_Up);
-        AddRoadData(StraightSteep_Up);
+        AddRoadData(Straight_SteepUp);
         AddRoadData(Straight_Down);
         AddRoadData(Straight_SteepDown);
 
@@ -214,7 +214,7 @@ public class Data : MonoBehaviour
         }
         else if (directionSlope.Direction == Directions.WideRight)
         {
-            return Quaternion.AngleAxis(WideRight_Degrees, Vector3.up);
+            return Quaternion.AngleAxis(WideRightDegrees, Vector3.up);
         }
         else if (directionSlope.Direction == Directions.SharpRight)
         {

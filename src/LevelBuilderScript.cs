@@ -144,7 +144,7 @@ public class LevelBuilderScript : MonoBehaviour
 			NewTile(Data.Straight_Flat);
 			NewTile(Data.SharpLeft_SteepDown);
 			NewTile(Data.Straight_Flat);
-			NewTile(Data.StraightSteep_Up);
+			NewTile(Data.Straight_SteepUp);
 			NewTile(Data.Straight_SteepDown);
 			NewTile(Data.SharpLeft_SteepDown);
 			NewTile(Data.Straight_Flat);
