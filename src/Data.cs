@@ -131,12 +131,10 @@ public class Data : MonoBehaviour
     /// </summary>
 	private static RoadData LoadPrefabFromFile(DirectionSlopeTuple directionSlope)
     {
-        StringReader reader = null;
-
         // These text file names were built using DirectionSlopeTuple's ToString method
         TextAsset textAsset = Resources.Load("TxtFiles/" + directionSlope, typeof(TextAsset)) as TextAsset;
 
-        reader = new StringReader(textAsset.text);
+        StringReader reader = new StringReader(textAsset.text);
 
         if (reader == null)
         {

@@ -46,8 +46,7 @@ public class FaderScript : MonoBehaviour
 		soundFX = GameObject.Find("FX").GetComponent<SoundFXScript>();
 
 		// This reference is used to set a new skybox
-		SkyboxScript tmp = GameObject.Find("ScreenAndGUI").GetComponent<SkyboxScript>();
-		skyboxScript = tmp;
+		skyboxScript = GameObject.Find("ScreenAndGUI").GetComponent<SkyboxScript>();
     }
 
     //

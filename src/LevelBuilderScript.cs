@@ -85,7 +85,7 @@ public class LevelBuilderScript : MonoBehaviour
                     if (RandomTile() == true)
                     {
 						successCount++;
-                        progressPercent = (int)(((float)successCount / (float)i) * 100);
+                        progressPercent = (int)(((float)successCount / i) * 100);
                         if (progressPercent > lastPercent)
                         {
                             lastPercent = progressPercent;
@@ -247,7 +247,7 @@ public class LevelBuilderScript : MonoBehaviour
         // Create a new GameObject at the end of the road tile we want to create:
         GameObject o = new GameObject();
         Dictionary<int, RoadTile> roadTiles = Data.RoadTiles;
-        o.transform.position = roadTile.RoadPrefab.localPosition + Data.RoadDatas[roadTile.DirectionSlope].VectorLength; ;
+        o.transform.position = roadTile.RoadPrefab.localPosition + Data.RoadDatas[roadTile.DirectionSlope].VectorLength;
         
         // We take a sphere as a collider with the new GameObject
         SphereCollider sc = o.AddComponent<SphereCollider>();

@@ -129,8 +129,7 @@ public class VehicleScript : MonoBehaviour
                 Transform roadPiece = hit.transform;
                 vehicle.position = new Vector3(vehiclePosition.x, hit.point.y + 0.3f, vehiclePosition.z);
                 Quaternion newRotation = Quaternion.Euler(roadPiece.rotation.eulerAngles.x, vehicle.rotation.eulerAngles.y, roadPiece.rotation.eulerAngles.z);
-                Quaternion result = Quaternion.Lerp(vehicle.rotation, newRotation, Time.deltaTime * 20);
-                vehicle.rotation = result;
+                vehicle.rotation = Quaternion.Lerp(vehicle.rotation, newRotation, Time.deltaTime * 20);
             }
             else
             {
@@ -227,10 +226,8 @@ public class VehicleScript : MonoBehaviour
         {
             if (FollowCamera)
             {
-                Quaternion targetQuaternion = Quaternion.identity;
-
                 float turn = transform.eulerAngles.y;
-                targetQuaternion = Quaternion.Lerp(mainCamera.rotation, Quaternion.Euler(cameraAngleX, turn, 0), Time.deltaTime * 10);
+                Quaternion targetQuaternion = Quaternion.Lerp(mainCamera.rotation, Quaternion.Euler(cameraAngleX, turn, 0), Time.deltaTime * 10);
                 mainCamera.rotation = targetQuaternion;
                 mainCamera.position = transform.position + targetQuaternion * cameraOffset;
             }
