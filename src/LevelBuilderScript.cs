@@ -76,7 +76,7 @@ public class LevelBuilderScript : MonoBehaviour
                 // We are starting to build the level from scratch.
 
                 int successCount = 0;
-                int i = 200;                        // 200 tiles are being placed
+                int tileCount = 200;                // 200 tiles are being placed
                 int progressPercent = 0;
                 int lastPercent = 0;
                 
@@ -85,7 +85,7 @@ public class LevelBuilderScript : MonoBehaviour
                     if (RandomTile() == true)
                     {
 						successCount++;
-                        progressPercent = (int)(((float)successCount / i) * 100);
+                        progressPercent = (int)(((float)successCount / tileCount) * 100);
                         if (progressPercent > lastPercent)
                         {
                             lastPercent = progressPercent;
@@ -100,7 +100,7 @@ public class LevelBuilderScript : MonoBehaviour
                     yield return null;
                 }
                 // Stop when 200 tiles are placed
-                while (successCount < i);   
+                while (successCount < tileCount);   
 
 				// Here we save this randomization process so it can be repeated in the next level
 				if (SaveRandomized == true)
